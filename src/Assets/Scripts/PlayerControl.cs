@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using Spine;
-using TouchScript.Gestures;
 
 public class PlayerControl : MonoBehaviour {
 
