@@ -461,6 +461,7 @@ public static class PlayerLoop
     internal static List<(Object obj, double due)> destroys = new List<(Object, double)>();
     internal static double now;
     static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
+    // What is due this close after now is due now (frame times add up in floats); a yield of null waits for the next frame.
     const double Early = 1e-4;
 
     public static void Frame(float deltaTime)
