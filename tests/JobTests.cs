@@ -109,6 +109,8 @@ public class JobTests
         Assert.True(DraggingScript.canMove);
         Assert.Null(Find("norskill3"));
         Assert.Equal(PlayerControl.status.run, Player._stt);
+        Run("spawn daumana -5 0", "click Skillkame", "wait 2.3", "spawn daumana -5 0", "click Skillkame", "wait 1");
+        Assert.False(DraggingScript.canMove);
     }
 
     [Fact]
@@ -196,6 +198,8 @@ public class JobTests
         Assert.True(shield.activeInHierarchy);
         Run("wait 0.2");
         Assert.False(shield.activeInHierarchy);
+        Run("defence down", "defence up", "wait 0.5", "defence down", "wait 0.7");
+        Assert.True(shield.activeInHierarchy);
     }
 
     [Fact]
@@ -288,6 +292,7 @@ public class JobTests
         Assert.Equal(need - 0.5f, PlayerControl.mana);
         Assert.Equal(PlayerControl.status.run, Player._stt);
         Assert.Equal(PlayerControl.saiyan.nor, Player._sai);
+        Assert.True(DraggingScript.canMove);
         Assert.DoesNotContain(PlayerLoop.objects, o => o.name.StartsWith("nor") || o.name.EndsWith("(Clone)"));
     }
 

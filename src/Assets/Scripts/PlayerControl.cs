@@ -278,7 +278,6 @@ public class PlayerControl : MonoBehaviour {
 
     public void Skillkame() {
         if (canHitOrSkill == true) {
-            DraggingScript.canMove = false;
             if (_stt == status.run) {
                 #region --- mana nor ---
                 if (_sai == saiyan.nor) {
@@ -289,13 +288,15 @@ public class PlayerControl : MonoBehaviour {
                     }
                 }
                 #endregion
+                DraggingScript.canMove = false;
                 _stt = status.skill3;
                 EffSkillKame.SetActive(true);
                 EffSkillKame.GetComponent<Animator>().Play("kame");
                 _ske.state.SetAnimation(0, _sai + "skill3", false);
                 Invoke("stopani", .2f);
                 Invoke("_skillKame", .5f);
-                StartCoroutine(DelayCanMove());
+                StopCoroutine("DelayCanMove");
+                StartCoroutine("DelayCanMove");
             }
         }
 

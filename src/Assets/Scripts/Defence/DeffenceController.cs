@@ -24,12 +24,13 @@ public class DeffenceController : MonoBehaviour
 
         if (setDeffence)
         {
+            StopCoroutine("DefenceBackTime");
             Deffence.SetActive(true);
             Debug.Log("SetDefence True");
         }
         else
         {
-            StartCoroutine(DefenceBackTime());
+            StartCoroutine("DefenceBackTime");
             Debug.Log("Not SetDefence False");
         }
     }
