@@ -344,7 +344,7 @@ public class PlayerControl : MonoBehaviour {
             GameObject TeleEff = Instantiate(Resources.Load("tele"), transform.position, Quaternion.identity) as GameObject;
             TeleEff.GetComponentInChildren<telecontrol>().a = (int)_sai;
             Destroy(TeleEff, 1f);
-            _pos = (_position)(_pos + 1);
+            _pos = _pos + 1;
             audiS.Play();
         }
     }
@@ -354,7 +354,7 @@ public class PlayerControl : MonoBehaviour {
             GameObject TeleEff = Instantiate(Resources.Load("tele"), transform.position, Quaternion.identity) as GameObject;
             TeleEff.GetComponentInChildren<telecontrol>().a = (int)_sai;
             Destroy(TeleEff, 1f);
-            _pos = (_position)(_pos - 1);
+            _pos = _pos - 1;
             audiS.Play();
         }
     }
