@@ -33,7 +33,7 @@ public class CameraEffect : MonoBehaviour
         {
             elapsed += Time.deltaTime;
 
-            float percentComplete = elapsed / duration; ;
+            float percentComplete = elapsed / duration;
             float damper = 1.0f - Mathf.Clamp(4.0f * percentComplete - 3.0f, 0.0f, 1.0f);
 
             // map value to [-1, 1]

@@ -16,7 +16,6 @@ public class DragDrop : MonoBehaviour
             {
                 mouseState = true;
                 screenSpace = Camera.main.WorldToScreenPoint(target.transform.position);
-                RaycastHit2D raycast;
                 offset = target.transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenSpace.z));
             }
             Debug.Log("Opo iki " + mouseState);
