@@ -7,9 +7,9 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test builds the example's scene afresh and drives it with the example's own commands.
-public class JobTests
+public class GameTests
 {
-    public JobTests()
+    public GameTests()
     {
         Program.Build();
     }
@@ -36,7 +36,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_RunStartsFromPrefsShowsAdsAndCountsMetres()
+    public void RunStartsFromPrefsShowsAdsAndCountsMetres()
     {
         StringWriter output = new StringWriter();
         Console.SetOut(output);
@@ -54,7 +54,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_JoystickMovesThePlayerInsideTheView()
+    public void JoystickMovesThePlayerInsideTheView()
     {
         Run("joystick 1 0", "wait 1");
         AssertAt(0.1f, 0, Player.gameObject);
@@ -63,7 +63,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_ManaRefillsInNormalForm()
+    public void ManaRefillsInNormalForm()
     {
         Run("click Skill2", "wait 1");
         Assert.Equal(68.06f, PlayerControl.mana, 2);
@@ -74,7 +74,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_Skill1ShootsOneBlastRight()
+    public void Skill1ShootsOneBlastRight()
     {
         Run("key Space");
         Assert.Equal(97, PlayerControl.mana);
@@ -86,7 +86,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_Skill2FiresABurstForASecond()
+    public void Skill2FiresABurstForASecond()
     {
         Run("click Skill2", "wait 2.2");
         Assert.InRange(PlayerLoop.objects.Count(o => o.name == "norskill1"), 10, 11);
@@ -94,7 +94,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_KameStopsDraggingPausesThenFiresSkill3()
+    public void KameStopsDraggingPausesThenFiresSkill3()
     {
         Run("click Skillkame");
         Assert.False(DraggingScript.canMove);
@@ -114,7 +114,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_UltimateSendsTheNagaFromSkill1()
+    public void UltimateSendsTheNagaFromSkill1()
     {
         Run("click SkillUltimate");
         Assert.Equal(0.06f, PlayerControl.mana, 2);
@@ -123,7 +123,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_SaiyanFormLastsThePrefsSeconds()
+    public void SaiyanFormLastsThePrefsSeconds()
     {
         Run("click SayianBH");
         Assert.Equal(PlayerControl.saiyan.saiyan, Player._sai);
@@ -138,7 +138,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_TeleportUpAndDownWithItsEffect()
+    public void TeleportUpAndDownWithItsEffect()
     {
         Run("click Down");
         Assert.Equal(PlayerControl._position.mid, Player._pos);
@@ -152,7 +152,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_PickupsRefillAndPay()
+    public void PickupsRefillAndPay()
     {
         Run("click Skill2", "spawn daumana -5 0");
         Assert.Equal(100, PlayerControl.mana);
@@ -173,7 +173,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_BossSpawnerCountsItsBosses()
+    public void BossSpawnerCountsItsBosses()
     {
         Run("wait 10.1");
         Assert.Equal(2, SpawmBoss.countboss);
@@ -182,7 +182,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_DefenceShieldDestroysEnemies()
+    public void DefenceShieldDestroysEnemies()
     {
         GameObject shield = Find("Deffence");
         Assert.False(shield.activeInHierarchy);
@@ -203,7 +203,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_DeathEndsTheRun()
+    public void DeathEndsTheRun()
     {
         Run("wait 1");
         PlayerControl.heart = 0;
@@ -217,7 +217,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_EscapeGoesBackToTheMenu()
+    public void EscapeGoesBackToTheMenu()
     {
         Run("key Escape");
         Assert.Equal("Menu", Application.loadedLevel);
@@ -225,7 +225,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J15_CameraShakesThenComesBack()
+    public void CameraShakesThenComesBack()
     {
         GameObject camera = Find("Main Camera");
         Run("shake 0.5 0.3");
@@ -237,14 +237,14 @@ public class JobTests
     }
 
     [Fact]
-    public void J16_DragMovesATouchControllerUnderTheMouse()
+    public void DragMovesATouchControllerUnderTheMouse()
     {
         Run("mouse down 410 384", "mouse drag 458 384", "mouse up 458 384");
         AssertAt(1, 3, Find("Drag"));
     }
 
     [Fact]
-    public void J17_DragDropCarriesItsTargetAndEscapeQuits()
+    public void DragDropCarriesItsTargetAndEscapeQuits()
     {
         Run("mouse down 100 100", "mouse drag 148 100", "mouse drag 148 52");
         AssertAt(4, 2, Find("DragDrop"));
@@ -253,7 +253,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J18_DragScriptDragsItsBodyByTouch()
+    public void DragScriptDragsItsBodyByTouch()
     {
         CircleCollider2D circle = Find("DragScript").GetComponent<CircleCollider2D>();
         Run("touch began 400 96", "touch moved 420 96");
@@ -265,14 +265,14 @@ public class JobTests
     }
 
     [Fact]
-    public void J19_DraggingScriptDragsByASingleTouch()
+    public void DraggingScriptDragsByASingleTouch()
     {
         Run("touch began 544 96", "touch moved 592 120");
         AssertAt(4, -2.5f, Find("DraggingScript"));
     }
 
     [Fact]
-    public void J20_TouchDragPutsItsObjectAtTheTouch()
+    public void TouchDragPutsItsObjectAtTheTouch()
     {
         Run("touch began 700 110");
         AssertAt(6.25f, -2.71f, Find("TouchDrag"));
