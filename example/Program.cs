@@ -111,45 +111,45 @@ public static class Program
     // Runs one command and the frames it takes (one, or those of a wait); returns what it printed and the status line.
     public static string Command(string line)
     {
-        string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         int frames = 1;
         string listed = "";
         try
         {
-            switch (a.Length == 0 ? "" : a[0])
+            switch (words.Length == 0 ? "" : words[0])
             {
-                case "pref": PlayerPrefs.SetFloat(a[1], Number(a[2])); break;
-                case "wait": frames = (int)Math.Round(Number(a[1]) / FrameTime); break;
+                case "pref": PlayerPrefs.SetFloat(words[1], Number(words[2])); break;
+                case "wait": frames = (int)Math.Round(Number(words[1]) / FrameTime); break;
                 case "key":
-                    KeyCode key = Enum.Parse<KeyCode>(a[1]);
+                    KeyCode key = Enum.Parse<KeyCode>(words[1]);
                     Input.keysDown.Add(key);
                     Input.keysUp.Add(key);
                     break;
-                case "click": if (player.PanelPlay.activeInHierarchy) player.SendMessage(a[1]); break;
+                case "click": if (player.PanelPlay.activeInHierarchy) player.SendMessage(words[1]); break;
                 case "defence":
-                    if (a[1] == "down") deffenceButton.OnPointerDown(new PointerEventData());
+                    if (words[1] == "down") deffenceButton.OnPointerDown(new PointerEventData());
                     else deffenceButton.OnPointerUp(new PointerEventData());
                     break;
                 case "joystick":
-                    GeekGame.Input.JoystickMove.instance.H = Number(a[1]);
-                    GeekGame.Input.JoystickMove.instance.V = Number(a[2]);
+                    GeekGame.Input.JoystickMove.instance.H = Number(words[1]);
+                    GeekGame.Input.JoystickMove.instance.V = Number(words[2]);
                     break;
                 case "mouse":
-                    Input.mousePosition = new Vector3(Number(a[2]), Number(a[3]));
-                    Input.mouseDown = a[1] == "down";
-                    Input.mouseHeld = a[1] != "up";
-                    Input.mouseUp = a[1] == "up";
+                    Input.mousePosition = new Vector3(Number(words[2]), Number(words[3]));
+                    Input.mouseDown = words[1] == "down";
+                    Input.mouseHeld = words[1] != "up";
+                    Input.mouseUp = words[1] == "up";
                     break;
                 case "touch":
-                    Input.touches = new[] { new Touch { position = new Vector2(Number(a[2]), Number(a[3])), phase = Enum.Parse<TouchPhase>(a[1], true) } };
+                    Input.touches = new[] { new Touch { position = new Vector2(Number(words[2]), Number(words[3])), phase = Enum.Parse<TouchPhase>(words[1], true) } };
                     Input.mousePosition = Input.touches[0].position;
                     break;
                 case "spawn":
-                    GameObject spawned = Make(a[1], Number(a[2]), Number(a[3]));
-                    spawned.tag = a[1];
+                    GameObject spawned = Make(words[1], Number(words[2]), Number(words[3]));
+                    spawned.tag = words[1];
                     Box(spawned, 1, 1);
                     break;
-                case "shake": CameraEffect.Instance.ShakeCam(Number(a[1]), Number(a[2])); break;
+                case "shake": CameraEffect.Instance.ShakeCam(Number(words[1]), Number(words[2])); break;
                 case "list":
                     listed = string.Concat(PlayerLoop.objects.Select(o => string.Format(CultureInfo.InvariantCulture, "{0} {1} {2:0.##} {3:0.##}\n",
                         o.name, o.activeInHierarchy ? "on" : "off", o.transform.position.x, o.transform.position.y)));
