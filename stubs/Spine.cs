@@ -50,7 +50,7 @@ namespace Spine
         public AnimationState state = new AnimationState();
         public float timeScale = 1;
 
-        public string AnimationName { get { TrackEntry entry = state.GetCurrent(0); return entry == null ? null : entry.ToString(); } }
+        public string AnimationName { get { return state.GetCurrent(0)?.ToString(); } }
 
         void Update()
         {

@@ -270,7 +270,7 @@ public struct Touch
     public TouchPhase phase;
 }
 
-// HOST: the device's state for one frame, set by the host and cleared at the frame's end (mousePosition stays).
+// The device's state for one frame, set by the host and cleared at the frame's end (mousePosition stays).
 public static class Input
 {
     public static HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
@@ -437,7 +437,7 @@ public static class Resources
 
     public static Object Load(string path) { return prefabs.GetValueOrDefault(path); }
 
-    // HOST: keeps a prefab under its path, out of the scene.
+    // For the host: keeps a prefab under its path, out of the scene.
     public static void Store(string path, GameObject prefab)
     {
         PlayerLoop.Remove(prefab);
@@ -453,7 +453,7 @@ class Routine
     public double due;
 }
 
-// HOST: the scene's objects and one frame of Unity's player loop.
+// For the host: the scene's objects and one frame of Unity's player loop.
 public static class PlayerLoop
 {
     public static List<GameObject> objects = new List<GameObject>();
